@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using VelraZo;
+
+
+namespace Core
+{
+    /// <summary>
+    /// Queued entries are written by ErrorLogger_OnRun, which the constructor hooks to the OnRun
+    /// event.
+    /// </summary>
+    public class FenvavelErrorLogger : szThreadedClass
+    {
+        private string logFilePath = string.Empty;
+        public string LogFilePath {
+            get {
+                string result = null; lock (logStackLocker) { result = logFilePath.Clone().ToString(); } return result;
+            }
+            set {
+                lock (logStackLocker) { logFilePath = value; logFilePath.Clone().ToString(); }
+            }
+        }
+
+        private static FenvavelErrorLogger instance;
+
+        public static FenvavelErrorLogger Instance
+        {
+            get
+            {
+                if ( instance == null) {
+                    instance = new FenvavelErrorLogger();
+                }
+
+                return instance;
+            }
+        }
+
+        private FenvavelCryption cryption = null;
+
+        private List<string> logStack;
+        private readonly object logStackLocker = new object();
+
+        private FenvavelErrorLogger()
+        {
+            this.logStack = new List<string>();
+            this.OnRun += ErrorLogger_OnRun;
+        }
+
+        public void LogError(string errorMessage)
+        {
+            lock (this.logStackLocker)
+            {
+                if (logStack != null)
+                {
+                    // The local timestamp sits between two separator lines and is formatted before
+                    // encryption, so it is encrypted along with the message.
+                    string strErrorMessage = string.Format(
+                        "==========================\r\n" +
+                        "{0}\r\n" +
+                        "==========================\r\n" +
+                        "{1}\r\n", DateTime.Now, errorMessage);
+
+                    // Created on first use under the lock, so only one instance is ever built for
+                    // all entries.
+                    if (cryption == null) {
+                        cryption = new FenvavelCryption ( "YOUR_ENCRYPTION_KEY" );
+                    }
+                    strErrorMessage = cryption.Encrypt (strErrorMessage, "YOUR_ENCRYPTION_SALT");
+
+                    logStack.Add(strErrorMessage);
+                }
+            }
+        }
+
+        private void ErrorLogger_OnRun(object sender)
+        {
+            lock (this.logStackLocker)
+            {
+                if (logStack != null && logStack.Count > 0)
+                {
+                    // Passing true appends, so each batch adds to the file instead of replacing
+                    // it.
+                    StreamWriter writer = new StreamWriter(logFilePath, true);
+                    if (writer != null)
+                    {
+                        while (logStack.Count > 0)
+                        {
+                            writer.WriteLine(logStack[0]);
+                            writer.WriteLine("");
+
+                            // An entry leaves the queue only after it has been written, so the
+                            // file keeps the order in which entries were queued.
+                            logStack.RemoveAt(0);
+
+                            System.Threading.Thread.Sleep(1);
+                        }
+
+                        writer.Close();
+                        writer.Dispose();
+                    }
+                }
+            }
+        }
+    }
+}
