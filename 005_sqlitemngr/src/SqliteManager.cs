@@ -78,6 +78,27 @@ namespace sqlitemngr
         }
 
         /// <summary>
+        /// Takes the values as parameters; returns the number of rows changed.
+        /// </summary>
+        public int ExecuteNonQuery(string commandText, params SQLiteParameter[] parameters) {
+            lock(locker) {
+                SQLiteCommand command = connection.CreateCommand();
+                command.CommandText   = commandText;
+                command.Parameters.AddRange(parameters);
+                return command.ExecuteNonQuery();
+            }
+        }
+
+        public SQLiteDataReader ExecuteReader(string commandText, params SQLiteParameter[] parameters) {
+            lock(locker) {
+                SQLiteCommand command = connection.CreateCommand();
+                command.CommandText   = commandText;
+                command.Parameters.AddRange(parameters);
+                return command.ExecuteReader();
+            }
+        }
+
+        /// <summary>
         /// The reader is returned after the lock is released, so reading rows is not serialized.
         /// The caller owns the reader and must dispose it.
         /// </summary>
