@@ -5,7 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.IO;
-using VelvaTra.Core;
+using Core;
 
 namespace VelvaTra
 {
@@ -994,10 +994,12 @@ namespace VelvaTra
                             if (fileStream != null)
                             {
                                 int nRead;
+                                // REST gave a position in the file to start from.
+                                fileStream.Seek(offset, SeekOrigin.Begin);
                                 do
                                 {
-                                    nRead = fileStream.Read(transferBuffer, offset, transferBuffer.Length);
-                                    dataSocket.Send(transferBuffer, offset, nRead, SocketFlags.None);
+                                    nRead = fileStream.Read(transferBuffer, 0, transferBuffer.Length);
+                                    dataSocket.Send(transferBuffer, 0, nRead, SocketFlags.None);
 
                                 } while (nRead > 0 && this.alive);
                             }
@@ -1076,10 +1078,11 @@ namespace VelvaTra
                         if (fileStream != null)
                         {
                             int nRecv = 0;
+                            fileStream.Seek(offset, SeekOrigin.Begin);
                             do
                             {
-                                nRecv = dataSocket.Receive(transferBuffer, offset, transferBuffer.Length, SocketFlags.None);
-                                fileStream.Write(transferBuffer, offset, nRecv);
+                                nRecv = dataSocket.Receive(transferBuffer, 0, transferBuffer.Length, SocketFlags.None);
+                                fileStream.Write(transferBuffer, 0, nRecv);
 
                             } while (nRecv > 0 && this.alive);
                         }
