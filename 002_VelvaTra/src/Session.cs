@@ -819,6 +819,7 @@ namespace VelvaTra
                 int portNumber = (Convert.ToInt32(data[4]) << 8) + Convert.ToInt32(data[5]);
 
                 this.endPoint = new IPEndPoint(IPAddress.Parse(ipAddress), portNumber);
+                this.isPassiveMode = false;
                 SendData("200 PORT Command successful.");
             }
             catch (Exception ex)

@@ -79,15 +79,6 @@ namespace SyvoNo
 			string logPath = String.Format("{0}{1}", AppDomain.CurrentDomain.BaseDirectory, "log.txt");
 
 
-			velvaTra.TransferBufferSize = ServerConfiguration.TransferBufferSize;
-			velvaTra.MaximumConnections = ServerConfiguration.MaxiumConnections;
-			velvaTra.MaximumBadCommand = ServerConfiguration.MaxiumBadCommands;
-			velvaTra.CommandIdleTimeOut = ServerConfiguration.CommandIdleTimeout;
-			velvaTra.SessionIdleTimeOut = ServerConfiguration.SessionIdleTimeout;
-			velvaTra.WelcomeMessage = ServerConfiguration.WelcomeMessage;
-			velvaTra.IpAddress = ServerConfiguration.IPAddress;
-			velvaTra.Port = ServerConfiguration.Port;
-
 			FenvavelProductKeyValidator.Instance.LicensePath = licPath; 
 			FenvavelErrorLogger.Instance.LogFilePath = logPath;
 			FenvavelErrorLogger.Instance.Enabled = true;
@@ -106,7 +97,16 @@ namespace SyvoNo
 				dbManager.InitializeDB(dbPath, dbPassword);
 
 				ServerConfiguration.LoadFromDB();
-				
+
+				velvaTra.TransferBufferSize = ServerConfiguration.TransferBufferSize;
+				velvaTra.MaximumConnections = ServerConfiguration.MaxiumConnections;
+				velvaTra.MaximumBadCommand = ServerConfiguration.MaxiumBadCommands;
+				velvaTra.CommandIdleTimeOut = ServerConfiguration.CommandIdleTimeout;
+				velvaTra.SessionIdleTimeOut = ServerConfiguration.SessionIdleTimeout;
+				velvaTra.WelcomeMessage = ServerConfiguration.WelcomeMessage;
+				velvaTra.IpAddress = ServerConfiguration.IPAddress;
+				velvaTra.Port = ServerConfiguration.Port;
+
 				velvaTra.FTPServerRC_Server.Enable = true;
 			}
 			else
@@ -280,12 +280,12 @@ namespace SyvoNo
 
 					foreach (string folder in folders)
 					{
-						e.Data.Add(new Data(DataType.FOLDER, (new DirectoryInfo(folder)).Name, Directory.GetCreationTime(folder), 0));
+						e.Data.Add(new Data(DataType.Folder, (new DirectoryInfo(folder)).Name, Directory.GetCreationTime(folder), 0));
 					}
 
 					foreach (string file in files)
 					{
-						e.Data.Add(new Data(DataType.FILE, Path.GetFileName(file), File.GetCreationTime(file), (new FileInfo(file)).Length));
+						e.Data.Add(new Data(DataType.File, Path.GetFileName(file), File.GetCreationTime(file), (new FileInfo(file)).Length));
 					}
 					// A listed folder replaces e.Path with the resolved disk path.
 					e.Path = dirPath;
