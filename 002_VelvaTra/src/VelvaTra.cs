@@ -274,38 +274,30 @@ namespace VelvaTra
             return OnAccessData(RenameData, userID, root, path, newPath, ipAddress).Validated;
         }
 
-        /// <summary>
-        /// Counts a download, or a failed one when no stream comes back.
-        /// </summary>
         public Stream OnGetFile(string userID, string root, string path, string ipAddress)
         {
-            DataAccessEventArg e = OnAccessData(GetFile, userID, root, path, null, ipAddress);
-            Stream stream = e.Validated ? e.Stream : null;
-            if (stream != null)
-            {
-                Interlocked.Increment(ref fileDownloads);
-            }
-            else
-            {
-                Interlocked.Increment(ref failedDownloads);
-            }
-            return stream;
+            return OnTransfer(GetFile, userID, root, path, ipAddress, ref fileDownloads, ref failedDownloads);
+        }
+
+        public Stream OnStoreFile(string userID, string root, string path, string ipAddress)
+        {
+            return OnTransfer(StoreFile, userID, root, path, ipAddress, ref fileUploads, ref failedUploads);
         }
 
         /// <summary>
-        /// Counts an upload, or a failed one when no stream comes back.
+        /// Counts a transfer, or a failed one when no stream comes back.
         /// </summary>
-        public Stream OnStoreFile(string userID, string root, string path, string ipAddress)
+        private Stream OnTransfer(AccessData handler, string userID, string root, string path, string ipAddress, ref int transfers, ref int failedTransfers)
         {
-            DataAccessEventArg e = OnAccessData(StoreFile, userID, root, path, null, ipAddress);
+            DataAccessEventArg e = OnAccessData(handler, userID, root, path, null, ipAddress);
             Stream stream = e.Validated ? e.Stream : null;
             if (stream != null)
             {
-                Interlocked.Increment(ref fileUploads);
+                Interlocked.Increment(ref transfers);
             }
             else
             {
-                Interlocked.Increment(ref failedUploads);
+                Interlocked.Increment(ref failedTransfers);
             }
             return stream;
         }

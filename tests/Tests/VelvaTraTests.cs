@@ -159,5 +159,16 @@ namespace Tests
             Assert.Equal(addresses, VelvaTraCore.ReadBlockList(file));
             Assert.Empty(VelvaTraCore.ReadBlockList(file + ".missing"));
         }
+
+        [Fact]
+        public void CoreHelpers_EndpointArgumentsAndMonthNames()
+        {
+            Assert.Equal("127.0.0.1", VelvaTraCore.ParseIpAddressFromEndPoint("127.0.0.1:2121"));
+            Assert.Equal("bob", VelvaTraCore.GetArgsText(" USER bob ", "USER"));
+            Assert.Equal("US", VelvaTraCore.GetArgsText("US", "USER"));
+            Assert.Equal("Jan", VelvaTraCore.MonthToString(1));
+            Assert.Equal("Dec", VelvaTraCore.MonthToString(12));
+            Assert.Equal(string.Empty, VelvaTraCore.MonthToString(13));
+        }
     }
 }
