@@ -37,12 +37,10 @@ namespace VelvaTra
 
         private volatile bool listening;
         private TcpListener listener;
-        private Thread listenThread;
         private readonly List<Session> sessions = new List<Session>();
         private readonly FTPServerRC_Server ftpServerRC_Server;
 
         private int totalConnections;
-        private int currentConnections;
         private int fileDownloads;
         private int fileUploads;
         private int failedDownloads;
@@ -70,7 +68,7 @@ namespace VelvaTra
         public string WelcomeMessage { get; set; }
 
         public int TotalConnections { get { return totalConnections; } }
-        public int CurrentConnections { get { return currentConnections; } }
+        public int CurrentConnections { get { lock (sessions) { return sessions.Count; } } }
         public int FileDownloads { get { return fileDownloads; } }
         public int FileUploads { get { return fileUploads; } }
         public int FailedDownloads { get { return failedDownloads; } }
@@ -124,7 +122,7 @@ namespace VelvaTra
             }
 
             listening = true;
-            listenThread = new Thread(Listen);
+            Thread listenThread = new Thread(Listen);
             listenThread.Name = "VelvaTra";
             listenThread.IsBackground = true;
             listenThread.Start();
@@ -153,7 +151,7 @@ namespace VelvaTra
                 {
                     Socket socket = current.AcceptSocket();
 
-                    if (MaximumConnections > 0 && currentConnections >= MaximumConnections)
+                    if (MaximumConnections > 0 && CurrentConnections >= MaximumConnections)
                     {
                         socket.Send(System.Text.Encoding.UTF8.GetBytes(_421_maximumConnections + VelvaTraCore.NewLine));
                         socket.Close();
@@ -166,7 +164,6 @@ namespace VelvaTra
                         sessions.Add(session);
                     }
                     Interlocked.Increment(ref totalConnections);
-                    Interlocked.Increment(ref currentConnections);
                     ActiveThreadCount++;
 
                     Thread thread = new Thread(session.Run);
@@ -192,10 +189,7 @@ namespace VelvaTra
         {
             lock (sessions)
             {
-                if (sessions.Remove(session))
-                {
-                    Interlocked.Decrement(ref currentConnections);
-                }
+                sessions.Remove(session);
             }
         }
         #endregion

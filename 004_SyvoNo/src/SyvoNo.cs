@@ -98,14 +98,7 @@ namespace SyvoNo
 
 				ServerConfiguration.LoadFromDB();
 
-				velvaTra.TransferBufferSize = ServerConfiguration.TransferBufferSize;
-				velvaTra.MaximumConnections = ServerConfiguration.MaxiumConnections;
-				velvaTra.MaximumBadCommand = ServerConfiguration.MaxiumBadCommands;
-				velvaTra.CommandIdleTimeOut = ServerConfiguration.CommandIdleTimeout;
-				velvaTra.SessionIdleTimeOut = ServerConfiguration.SessionIdleTimeout;
-				velvaTra.WelcomeMessage = ServerConfiguration.WelcomeMessage;
-				velvaTra.IpAddress = ServerConfiguration.IPAddress;
-				velvaTra.Port = ServerConfiguration.Port;
+				ApplyServerConfiguration();
 
 				velvaTra.FTPServerRC_Server.Enable = true;
 			}
@@ -113,6 +106,21 @@ namespace SyvoNo
 			{
 				Stop();
 			}
+		}
+
+		/// <summary>
+		/// Copies the loaded settings into the FTP server, so LoadFromDB must have run.
+		/// </summary>
+		private void ApplyServerConfiguration()
+		{
+			velvaTra.TransferBufferSize = ServerConfiguration.TransferBufferSize;
+			velvaTra.MaximumConnections = ServerConfiguration.MaxiumConnections;
+			velvaTra.MaximumBadCommand = ServerConfiguration.MaxiumBadCommands;
+			velvaTra.CommandIdleTimeOut = ServerConfiguration.CommandIdleTimeout;
+			velvaTra.SessionIdleTimeOut = ServerConfiguration.SessionIdleTimeout;
+			velvaTra.WelcomeMessage = ServerConfiguration.WelcomeMessage;
+			velvaTra.IpAddress = ServerConfiguration.IPAddress;
+			velvaTra.Port = ServerConfiguration.Port;
 		}
 
 		protected override void OnStop()

@@ -82,20 +82,21 @@ namespace sqlitemngr
         /// </summary>
         public int ExecuteNonQuery(string commandText, params SQLiteParameter[] parameters) {
             lock(locker) {
-                SQLiteCommand command = connection.CreateCommand();
-                command.CommandText   = commandText;
-                command.Parameters.AddRange(parameters);
-                return command.ExecuteNonQuery();
+                return CreateCommand(commandText, parameters).ExecuteNonQuery();
             }
         }
 
         public SQLiteDataReader ExecuteReader(string commandText, params SQLiteParameter[] parameters) {
             lock(locker) {
-                SQLiteCommand command = connection.CreateCommand();
-                command.CommandText   = commandText;
-                command.Parameters.AddRange(parameters);
-                return command.ExecuteReader();
+                return CreateCommand(commandText, parameters).ExecuteReader();
             }
+        }
+
+        private SQLiteCommand CreateCommand(string commandText, SQLiteParameter[] parameters) {
+            SQLiteCommand command = connection.CreateCommand();
+            command.CommandText   = commandText;
+            command.Parameters.AddRange(parameters);
+            return command;
         }
 
         /// <summary>

@@ -35,14 +35,7 @@ namespace Tests
             ServerConfiguration.Port = FtpClient.FreePort();
             ServerConfiguration.LoadFromDB();
 
-            Server.TransferBufferSize = ServerConfiguration.TransferBufferSize;
-            Server.MaximumConnections = ServerConfiguration.MaxiumConnections;
-            Server.MaximumBadCommand = ServerConfiguration.MaxiumBadCommands;
-            Server.CommandIdleTimeOut = ServerConfiguration.CommandIdleTimeout;
-            Server.SessionIdleTimeOut = ServerConfiguration.SessionIdleTimeout;
-            Server.WelcomeMessage = ServerConfiguration.WelcomeMessage;
-            Server.IpAddress = ServerConfiguration.IPAddress;
-            Server.Port = ServerConfiguration.Port;
+            typeof(SyvoNo.SyvoNo).GetMethod("ApplyServerConfiguration", field).Invoke(service, null);
             Server.FTPServerRC_Server.Port = FtpClient.FreePort();
             Server.FTPServerRC_Server.Enable = true;
 

@@ -62,8 +62,7 @@ namespace Core
         /// </summary>
         public string ServerSettings_SelectProperty(string property)
         {
-            List<object[]> rows = Query("SELECT value FROM ServerSettings WHERE property = @p0", property);
-            return rows.Count > 0 ? sqliteManager.StringParse(rows[0][0]) : null;
+            return sqliteManager.StringParse(QueryValue("SELECT value FROM ServerSettings WHERE property = @p0", property));
         }
 
         public bool ServerSettings_InsertNewProperty(string property, string value)
@@ -123,8 +122,7 @@ namespace Core
 
         public string Users_SelectUserIDAt(int userIndex)
         {
-            List<object[]> rows = Query("SELECT id FROM Users WHERE userIndex = @p0", userIndex);
-            return rows.Count > 0 ? sqliteManager.StringParse(rows[0][0]) : null;
+            return sqliteManager.StringParse(QueryValue("SELECT id FROM Users WHERE userIndex = @p0", userIndex));
         }
 
         /// <summary>
@@ -170,13 +168,13 @@ namespace Core
         /// </summary>
         public int Users_SelectLastInsertedRootPath(int userIndex)
         {
-            List<object[]> rows = Query("SELECT MAX(rootPathIndex) FROM UserRootPaths WHERE userIndex = @p0", userIndex);
-            return rows.Count > 0 && !(rows[0][0] is System.DBNull) ? sqliteManager.Int32Parse(rows[0][0]) : -1;
+            object last = QueryValue("SELECT MAX(rootPathIndex) FROM UserRootPaths WHERE userIndex = @p0", userIndex);
+            return last is System.DBNull ? -1 : sqliteManager.Int32Parse(last);
         }
 
         public int Users_SelectUserRootPathCount(int userIndex)
         {
-            return sqliteManager.Int32Parse(Query("SELECT COUNT(*) FROM UserRootPaths WHERE userIndex = @p0", userIndex)[0][0]);
+            return sqliteManager.Int32Parse(QueryValue("SELECT COUNT(*) FROM UserRootPaths WHERE userIndex = @p0", userIndex));
         }
         #endregion
 
@@ -219,6 +217,15 @@ namespace Core
             }
 
             return rows;
+        }
+
+        /// <summary>
+        /// The first column of the first row, or null when there is no row.
+        /// </summary>
+        private object QueryValue(string commandText, params object[] values)
+        {
+            List<object[]> rows = Query(commandText, values);
+            return rows.Count > 0 ? rows[0][0] : null;
         }
     }
 }
