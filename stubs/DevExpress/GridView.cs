@@ -12,7 +12,7 @@ using DevExpress.XtraGrid.Columns;
 
 namespace DevExpress.XtraGrid.Views.Base
 {
-    public enum ScrollVisibility { Auto, Always, Never }
+    public enum ScrollVisibility { Auto, Never }
 
     public class FocusedRowChangedEventArgs : EventArgs
     {

@@ -11,13 +11,13 @@ using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors
 {
-    public enum ImageLocation { Default, MiddleCenter, MiddleLeft, MiddleRight, TopCenter, BottomCenter }
+    public enum ImageLocation { Default, MiddleCenter }
 }
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum ButtonPredefines { Glyph, Combo, Ellipsis, Close, OK, Delete, Plus, Minus }
-    public enum StyleIndeterminate { Unchecked, Checked, Grayed }
+    public enum ButtonPredefines { Combo, Ellipsis }
+    public enum StyleIndeterminate { Unchecked }
 
     public class EditorButton
     {

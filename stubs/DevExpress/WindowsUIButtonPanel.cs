@@ -25,8 +25,8 @@ namespace DevExpress.XtraEditors.ButtonPanel
 
 namespace DevExpress.XtraBars.Docking2010
 {
-    public enum ImageLocation { Default, AboveText, BelowText, BeforeText, AfterText }
-    public enum ButtonStyle { PushButton, CheckButton }
+    public enum ImageLocation { Default }
+    public enum ButtonStyle { PushButton }
 
     public class WindowsUIButton : IBaseButton
     {
@@ -63,8 +63,6 @@ namespace DevExpress.XtraBars.Docking2010
         }
 
         protected override void InsertItem(int index, IBaseButton item) { base.InsertItem(index, item); owner.RebuildButtons(); }
-        protected override void RemoveItem(int index) { base.RemoveItem(index); owner.RebuildButtons(); }
-        protected override void ClearItems() { base.ClearItems(); owner.RebuildButtons(); }
     }
 
     public class WindowsUIButtonPanel : Panel
