@@ -126,9 +126,19 @@ namespace Tests
             logger.Enabled = true;
             try
             {
-                for (int i = 0; i < 200 && File.ReadAllText(path).Length <= "earlier\r\n".Length; i++)
+                // Only the length is polled, until it has grown and then held still: an open read
+                // handle would make the writer's open fail.
+                long initial = "earlier\r\n".Length, seen = initial;
+                for (int i = 0; i < 200; i++)
                 {
                     Thread.Sleep(20);
+                    long now = new FileInfo(path).Length;
+                    if (now > initial && now == seen)
+                    {
+                        break;
+                    }
+
+                    seen = now;
                 }
             }
             finally
@@ -136,7 +146,12 @@ namespace Tests
                 logger.Enabled = false;
             }
 
-            string text = File.ReadAllText(path);
+            string text;
+            using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                text = reader.ReadToEnd();
+            }
+
             Assert.StartsWith("earlier", text);
             Assert.True(text.Length > 20);
             Assert.DoesNotContain("disk full", text);
