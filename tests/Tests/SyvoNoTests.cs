@@ -168,10 +168,12 @@ namespace Tests
                 Assert.Equal("200 Type is set to I.", ftp.Send("TYPE I"));
                 ftp.Transfer("STOR big.bin", true, data, out reply);
                 Assert.StartsWith("226 ", reply);
-                Assert.Equal(data, File.ReadAllBytes(Path.Combine(service.Root, "big.bin")));
-
                 Assert.Equal(data, ftp.Transfer("RETR big.bin", false, null, out reply));
                 Assert.StartsWith("226 ", reply);
+
+                // Read only once the session has answered a later command: it closes the stored
+                // file after its 226.
+                Assert.Equal(data, File.ReadAllBytes(Path.Combine(service.Root, "big.bin")));
                 Assert.StartsWith("350 ", ftp.Send("REST 3000"));
                 Assert.Equal(data.Skip(3000).ToArray(), ftp.Transfer("RETR big.bin", true, null, out reply));
                 Assert.StartsWith("226 ", reply);
