@@ -32,7 +32,8 @@ namespace sqlitemngr
 
         /// <summary>
         /// Opens its own short-lived connection with oldPassword, separate from Open's connection.
-        /// Any failure, including a wrong old password, is swallowed and reported as false.
+        /// Any failure, including a wrong old password, is swallowed and reported as false, and
+        /// leaves the password that Open uses as it was.
         /// </summary>
         public bool SetPassword(string oldPassword, string newPassword) {
             lock (locker) {
@@ -43,6 +44,9 @@ namespace sqlitemngr
                         conn.ChangePassword(newPassword);
                         conn.Close();
                     }
+
+                    // Open uses the new password from now on.
+                    this.password = newPassword;
 
                     return true;
                 }
@@ -71,9 +75,10 @@ namespace sqlitemngr
         /// </summary>
         public void ExecuteNonQuery(string commandText) {
             lock(locker) {
-                SQLiteCommand command = connection.CreateCommand();
-                command.CommandText   = commandText;
-                command.ExecuteNonQuery();
+                using (SQLiteCommand command = connection.CreateCommand()) {
+                    command.CommandText   = commandText;
+                    command.ExecuteNonQuery();
+                }
             }
         }
 
@@ -82,13 +87,18 @@ namespace sqlitemngr
         /// </summary>
         public int ExecuteNonQuery(string commandText, params SQLiteParameter[] parameters) {
             lock(locker) {
-                return CreateCommand(commandText, parameters).ExecuteNonQuery();
+                using (SQLiteCommand command = CreateCommand(commandText, parameters)) {
+                    return command.ExecuteNonQuery();
+                }
             }
         }
 
         public SQLiteDataReader ExecuteReader(string commandText, params SQLiteParameter[] parameters) {
             lock(locker) {
-                return CreateCommand(commandText, parameters).ExecuteReader();
+                // A command disposed under an open reader is let go when the reader is.
+                using (SQLiteCommand command = CreateCommand(commandText, parameters)) {
+                    return command.ExecuteReader();
+                }
             }
         }
 
@@ -105,9 +115,11 @@ namespace sqlitemngr
         /// </summary>
         public SQLiteDataReader ExecuteReader(string commandText) {
             lock(locker) {
-                SQLiteCommand command = connection.CreateCommand();
-                command.CommandText   = commandText;
-                return command.ExecuteReader();
+                // A command disposed under an open reader is let go when the reader is.
+                using (SQLiteCommand command = connection.CreateCommand()) {
+                    command.CommandText   = commandText;
+                    return command.ExecuteReader();
+                }
             }
         }
 
@@ -135,11 +147,11 @@ namespace sqlitemngr
         }
 
         /// <summary>
-        /// Null gives 0; text that is not a whole number, or is outside the Int32 range, makes
-        /// int.Parse throw.
+        /// Null, or a NULL column value (DBNull), gives 0; text that is not a whole number, or is
+        /// outside the Int32 range, makes int.Parse throw.
         /// </summary>
         public int Int32Parse(Object obj) {
-            if (obj != null) {
+            if (obj != null && !(obj is DBNull)) {
                 return int.Parse(obj.ToString() );
             }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -99,6 +100,21 @@ namespace Tests
             Assert.True(manager.SetPassword("first", "second"));
             Assert.ThrowsAny<Exception>(() => Read(path, "first"));
             Read(path, "second");
+
+            // The manager itself now opens with the new password, and a NULL column reads as 0.
+            manager.Open();
+            try
+            {
+                using (SQLiteDataReader reader = manager.ExecuteReader("SELECT COUNT(*), NULL FROM sqlite_master"))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(0, manager.Int32Parse(reader[1]));
+                }
+            }
+            finally
+            {
+                manager.Close();
+            }
         }
 
         private static void Read(string path, string password)
@@ -122,7 +138,9 @@ namespace Tests
             File.WriteAllText(path, "earlier\r\n");
             FenvavelErrorLogger logger = FenvavelErrorLogger.Instance;
             logger.LogFilePath = path;
+            DateTime before = DateTime.Now;
             logger.LogError("disk full");
+            DateTime after = DateTime.Now;
             logger.Enabled = true;
             try
             {
@@ -155,6 +173,14 @@ namespace Tests
             Assert.StartsWith("earlier", text);
             Assert.True(text.Length > 20);
             Assert.DoesNotContain("disk full", text);
+
+            // Nor is the entry what the key that the program once held in its code gives.
+            FenvavelCryption known = new FenvavelCryption("YOUR_ENCRYPTION_KEY");
+            for (DateTime t = before.AddSeconds(-1); t <= after.AddSeconds(1); t = t.AddSeconds(1))
+            {
+                string entry = string.Format("==========================\r\n{0}\r\n==========================\r\n{1}\r\n", t, "disk full");
+                Assert.DoesNotContain(known.Encrypt(entry, "YOUR_ENCRYPTION_SALT"), text);
+            }
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using VelraZo;
 
 
@@ -22,7 +23,8 @@ namespace Core
             }
         }
 
-        private static FenvavelErrorLogger instance;
+        // Made by the type initializer, so threads that ask for it at once all get this one.
+        private static FenvavelErrorLogger instance = new FenvavelErrorLogger();
 
         public static FenvavelErrorLogger Instance
         {
@@ -37,6 +39,7 @@ namespace Core
         }
 
         private FenvavelCryption cryption = null;
+        private string salt;
 
         private List<string> logStack;
         private readonly object logStackLocker = new object();
@@ -62,15 +65,32 @@ namespace Core
                         "{1}\r\n", DateTime.Now, errorMessage);
 
                     // Created on first use under the lock, so only one instance is ever built for
-                    // all entries.
+                    // all entries. Its key and salt are made at random once for this install and
+                    // kept in log.key beside the program, so the program holds no key to the log.
                     if (cryption == null) {
-                        cryption = new FenvavelCryption ( "YOUR_ENCRYPTION_KEY" );
+                        string keyPath = AppDomain.CurrentDomain.BaseDirectory + "log.key";
+                        if (!File.Exists(keyPath)) {
+                            File.WriteAllLines(keyPath, new string[] { NewSecret(), NewSecret() });
+                        }
+                        string[] secret = File.ReadAllLines(keyPath);
+                        cryption = new FenvavelCryption ( secret[0] );
+                        salt = secret[1];
                     }
-                    strErrorMessage = cryption.Encrypt (strErrorMessage, "YOUR_ENCRYPTION_SALT");
+                    strErrorMessage = cryption.Encrypt (strErrorMessage, salt);
 
                     logStack.Add(strErrorMessage);
                 }
             }
+        }
+
+        private static string NewSecret()
+        {
+            byte[] bytes = new byte[32];
+            using (RandomNumberGenerator random = RandomNumberGenerator.Create()) {
+                random.GetBytes(bytes);
+            }
+
+            return Convert.ToBase64String(bytes);
         }
 
         private void ErrorLogger_OnRun(object sender)
@@ -81,8 +101,8 @@ namespace Core
                 {
                     // Passing true appends, so each batch adds to the file instead of replacing
                     // it.
-                    StreamWriter writer = new StreamWriter(logFilePath, true);
-                    if (writer != null)
+                    // The using block closes the file even when a write fails partway.
+                    using (StreamWriter writer = new StreamWriter(logFilePath, true))
                     {
                         while (logStack.Count > 0)
                         {
@@ -95,9 +115,6 @@ namespace Core
 
                             System.Threading.Thread.Sleep(1);
                         }
-
-                        writer.Close();
-                        writer.Dispose();
                     }
                 }
             }
