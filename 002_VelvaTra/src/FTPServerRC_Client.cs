@@ -50,6 +50,11 @@ namespace VelvaTra
         /// One-byte buffer reused by ReadLine, so responses are received a byte at a time.
         /// </summary>
         private byte[] bytes = new byte[ 1 ];
+        /// <summary>
+        /// Keeps the first bytes of a character that spans several bytes until its last one comes.
+        /// </summary>
+        private Decoder decoder = Encoding.UTF8.GetDecoder();
+        private char[] chars = new char[ 1 ];
         private readonly Object requestsLocker = new Object();
 
 
@@ -271,7 +276,8 @@ namespace VelvaTra
 
                     requests.Clear();
 
-                    if (mainThread != null)
+                    // This is mainThread itself: aborting it would skip the Disconnected event.
+                    if (mainThread != null && mainThread != Thread.CurrentThread)
                     {
                         mainThread.Abort();
                     }
@@ -360,7 +366,11 @@ namespace VelvaTra
                 }
                 tcpClient = null;
 
-                requests.Clear();
+                // Under the lock, as the Run thread may be sending the queue at this moment.
+                lock (requestsLocker)
+                {
+                    requests.Clear();
+                }
 
                 if (mainThread != null)
                 {
@@ -409,7 +419,7 @@ namespace VelvaTra
                         }
                         else if (bytes[ 0 ] != returnChar && bytes[ 0 ] != newLineChar)
                         {                            
-                            strBuilder.Append(System.Text.Encoding.UTF8.GetString(bytes));
+                            strBuilder.Append(chars, 0, decoder.GetChars(bytes, 0, 1, chars, 0));
                         }
 
                         prevBuffer = bytes[ 0 ];

@@ -93,7 +93,8 @@ namespace VelvaTra
     #region Constructor
     public FTPServerRC_Server()
     {
-      sessions = new Hashtable();
+      // Synchronized, as sessions are added by the listening thread and removed by their own.
+      sessions = Hashtable.Synchronized(new Hashtable());
     }
     #endregion
 
@@ -172,7 +173,9 @@ namespace VelvaTra
       try
       {
         this.enable = true;
-        if ((this.tcpListener = new TcpListener(System.Net.IPAddress.Any, this.port)) != null)
+        // The controller always connects to 127.0.0.1, and the requests carry no credentials, so
+        // only this machine may connect.
+        if ((this.tcpListener = new TcpListener(System.Net.IPAddress.Loopback, this.port)) != null)
         {
           this.tcpListener.Start();
           while (this.enable)
@@ -198,7 +201,8 @@ namespace VelvaTra
         }
         this.tcpListener = null;
         this.ClearSessions();
-        if (this.mainThread != null)
+        // This thread is not aborted from here, or ServerClosed below would never be raised.
+        if (this.mainThread != null && this.mainThread != Thread.CurrentThread)
         {
           this.mainThread.Abort();
         }

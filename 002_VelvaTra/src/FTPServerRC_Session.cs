@@ -302,7 +302,8 @@ namespace VelvaTra
           this.server.RemoveSession(this);
         }
 
-        if (this.mainThread != null)
+        // Aborting this very thread would only throw out of the cleanup.
+        if (this.mainThread != null && this.mainThread != System.Threading.Thread.CurrentThread)
         {
           this.mainThread.Abort();
         }

@@ -198,11 +198,12 @@ namespace VelvaTra
                             FenvavelErrorLogger.Instance.LogError(string.Format("Session:Run()\r\n{0}", ex.Message));
 							if (this.server.MaximumBadCommand > 0 )
 							{
-								// If not maximum bad command yet.
-								if ( this.badCommands < (this.server.MaximumBadCommand - 1))
+								// At the maximum bad commands, tell the client that the server
+								// will be closed and end the session.
+								if ( this.badCommands >= (this.server.MaximumBadCommand - 1))
 								{
-									// Tell the client that the server will be closed.
 									SendData( global::VelvaTra.Properties.Resources._421);
+									break;
                                 }
 								
 								// Raise bad commands counter.
@@ -457,11 +458,15 @@ namespace VelvaTra
                         countDoubleDots++;
                     else if(temp[i].Length > 0)
                         countNoDoubleDots++;
+
+                    // A ".." that climbs above the root is refused wherever it stands.
+                    if (countDoubleDots > countNoDoubleDots)
+                        validAccess = false;
                 }
 
                 /// Invalid path request?
                 if (countDoubleDots > 0)
-                    validAccess = countDoubleDots <= (countNoDoubleDots-1);
+                    validAccess = validAccess && countDoubleDots <= (countNoDoubleDots-1);
             }
 			catch (Exception ex)
 			{
@@ -489,7 +494,10 @@ namespace VelvaTra
                     {
                         // 30 seconds passed?
                         if (DateTime.Now > timeout.AddMilliseconds(30000))
+                        {
+                            SendData("425 Can't open data connection.");
                             return null;
+                        }
 
                         System.Threading.Thread.Sleep(1);
 
@@ -523,6 +531,9 @@ namespace VelvaTra
             {
                 FenvavelErrorLogger.Instance.LogError(string.Format("GetDataConnection()\r\n{0}", ex.Message));
                 SendData("425 Can't open data connection.");
+
+                if (returnSocket != null)
+                    returnSocket.Close();
 
                 return null;
             }
@@ -851,6 +862,10 @@ namespace VelvaTra
 					return;
 				}
 
+				// A listener from an earlier PASV that no transfer used is let go first.
+				if (this.passiveListener != null)
+					this.passiveListener.Stop();
+
 				// Are we going to try it forever?
 				while (true)
 				{
@@ -1018,11 +1033,13 @@ namespace VelvaTra
                         {
                             FenvavelErrorLogger.Instance.LogError(string.Format("RETR()\r\n{0}", ex.Message));
                             SendData("426 Connection closed. transfer aborted.");
+                            dataSocket.Close();
                         }
-
-                        if (fileStream != null)
-                            fileStream.Close();
                     }
+
+                    // Closed whether or not the data connection came up.
+                    if (fileStream != null)
+                        fileStream.Close();
                 }
                 else
                 {
@@ -1070,6 +1087,8 @@ namespace VelvaTra
                     Socket dataSocket = GetDataConnection();
                     if (dataSocket == null)
                     {
+                        if (fileStream != null)
+                            fileStream.Close();
                         return;
                     }
 
@@ -1101,6 +1120,7 @@ namespace VelvaTra
                     {
                         FenvavelErrorLogger.Instance.LogError(string.Format("STOR()\r\n{0}", ex.Message));
                         SendData("426 Connection closed. transfer aborted.");
+                        dataSocket.Close();
                     }
 
                     if (fileStream != null)
@@ -1502,6 +1522,7 @@ namespace VelvaTra
                     {
                         FenvavelErrorLogger.Instance.LogError(string.Format("LIST()\r\n{0}", ex.Message));
                         SendData("426 Connection closed; transfer aborted.");
+                        dataSocket.Close();
                     }
                 }
                 else
@@ -1586,6 +1607,7 @@ namespace VelvaTra
                     {
                         FenvavelErrorLogger.Instance.LogError(string.Format("NLST()\r\n{0}", ex.Message));
                         SendData("426 Connection closed; transfer aborted.");
+                        dataSocket.Close();
                     }
                 }
                 else

@@ -104,7 +104,8 @@ namespace VelvaTra
         }
 
         /// <summary>
-        /// A missing file gives an empty list. Each row's ip value is taken through ToString.
+        /// A missing file, or one written from an empty list, gives an empty list. Each row's ip
+        /// value is taken through ToString.
         /// </summary>
         public static List<String> ReadBlockList(String fileName)
         {
@@ -118,9 +119,13 @@ namespace VelvaTra
 
                 ipBlockingList.Clear();
 
-                for (int i = 0; i < blockListingDataSet.Tables["BlockList"].Rows.Count; i++)
+                // A file written from an empty list holds no rows, so no BlockList table is read.
+                if (blockListingDataSet.Tables["BlockList"] != null)
                 {
-                    ipBlockingList.Add( blockListingDataSet.Tables["BlockList"].Rows[ i ]["ip"].ToString() );
+                    for (int i = 0; i < blockListingDataSet.Tables["BlockList"].Rows.Count; i++)
+                    {
+                        ipBlockingList.Add( blockListingDataSet.Tables["BlockList"].Rows[ i ]["ip"].ToString() );
+                    }
                 }
             }
 

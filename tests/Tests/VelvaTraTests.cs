@@ -50,6 +50,7 @@ namespace Tests
             client.OnServerIsRunning += s => events.Add("running");
             client.OnServerIsNotRunning += s => events.Add("not running");
             client.OnServerStatistics += (s, p) => events.Add("statistics " + p);
+            client.OnServerControllerDisconnected += s => events.Add("disconnected");
             for (int i = 0; i < 50 && !client.Connect(); i++)
             {
                 Thread.Sleep(100);
@@ -94,12 +95,70 @@ namespace Tests
                 {
                     taken.Stop();
                 }
+
+                // Only this machine's own loopback address reaches the remote control.
+                Assert.Throws<SocketException>(() => new TcpClient("127.0.0.2", server.FTPServerRC_Server.Port));
+
+                // Once the remote control has gone, the next requests fail and Disconnected comes.
+                server.FTPServerRC_Server.Enable = false;
+                string last = null;
+                for (int i = 0; i < 100 && last != "disconnected"; i++)
+                {
+                    client.Send(FTPServerRC_RequestTypes.IsRunning, "");
+                    events.TryTake(out last, 100);
+                }
+                Assert.Equal("disconnected", last);
             }
             finally
             {
                 client.Disconnect();
                 server.FTPServerRC_Server.Enable = false;
             }
+        }
+
+        [Fact]
+        public void RemoteControl_PortInUse_RaisesServerClosed()
+        {
+            TcpListener taken = new TcpListener(IPAddress.Loopback, 0);
+            taken.Start();
+            FTPServerRC_Server remoteControl = new VelvaTra.VelvaTra().FTPServerRC_Server;
+            ManualResetEventSlim closed = new ManualResetEventSlim();
+            remoteControl.ServerClosed += s => closed.Set();
+            remoteControl.Port = ((IPEndPoint)taken.LocalEndpoint).Port;
+            try
+            {
+                remoteControl.Enable = true;
+                Assert.True(closed.Wait(10000), "ServerClosed was not raised");
+                Assert.False(remoteControl.Enable);
+            }
+            finally
+            {
+                taken.Stop();
+            }
+        }
+
+        [Fact]
+        public void Session_ParentReferenceAboveTheRootIsRefused()
+        {
+            VelvaTra.VelvaTra server = NewServer();
+            List<string> created = new List<string>();
+            server.AuthenticateUser += (s, e) => { e.Session.Roots = new[] { new VelvaTraRootPath("/srv", "Read/Write") }; e.Validated = true; };
+            server.CreateDirectory += (s, e) => created.Add(e.Path);
+            server.Enabled = true;
+            try
+            {
+                using (FtpClient ftp = new FtpClient(server.Port))
+                {
+                    ftp.Login("bob", "any");
+                    Assert.StartsWith("550 ", ftp.Send("MKD ../srv2/a"));
+                    Assert.StartsWith("257 ", ftp.Send("MKD a/../b"));
+                }
+            }
+            finally
+            {
+                server.Enabled = false;
+            }
+            Assert.Equal(new[] { "/a/../b/" }, created);
         }
 
         [Fact]
@@ -158,6 +217,9 @@ namespace Tests
             VelvaTraCore.WriteBlockList(schema, file, addresses);
             Assert.Equal(addresses, VelvaTraCore.ReadBlockList(file));
             Assert.Empty(VelvaTraCore.ReadBlockList(file + ".missing"));
+
+            VelvaTraCore.WriteBlockList(schema, file, new List<string>());
+            Assert.Empty(VelvaTraCore.ReadBlockList(file));
         }
 
         [Fact]
