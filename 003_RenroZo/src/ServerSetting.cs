@@ -57,13 +57,26 @@ namespace RenroZo
             // Values are written only after the user answers Yes to the restart prompt.
             if (MessageBox.Show(Properties.Resources.App_MustRestart, Properties.Resources.App_Name, MessageBoxButtons.YesNo) == DialogResult.Yes)
             {
+                // Every number is read before anything is written, so an empty box or one too
+                // large for an int leaves all the settings as they were.
+                int port, maximumConnections, maximumBadCommands, commandIdleTimeout, sessionIdleTimeout;
+                if (!int.TryParse(textBox_port.Text, out port)
+                    || !int.TryParse(textBox_maximumConnections.Text, out maximumConnections)
+                    || !int.TryParse(textBox_maximumBadCommands.Text, out maximumBadCommands)
+                    || !int.TryParse(textBox_commandIdleTimeOut.Text, out commandIdleTimeout)
+                    || !int.TryParse(textBox_sessionIdleTimeOut.Text, out sessionIdleTimeout))
+                {
+                    MessageBox.Show(Properties.Resources.App_Conf_NotApplied, Properties.Resources.App_Name);
+                    return;
+                }
+
                 Core.ServerConfiguration.WelcomeMessage = textBox_welcomeMessage.Text;
-                Core.ServerConfiguration.Port = int.Parse(textBox_port.Text);
+                Core.ServerConfiguration.Port = port;
                 Core.ServerConfiguration.IPAddress = comboBox_ip.Text.ToString();
-                Core.ServerConfiguration.MaxiumConnections = int.Parse(textBox_maximumConnections.Text);
-                Core.ServerConfiguration.MaxiumBadCommands = int.Parse(textBox_maximumBadCommands.Text);
-                Core.ServerConfiguration.CommandIdleTimeout = int.Parse(textBox_commandIdleTimeOut.Text);
-                Core.ServerConfiguration.SessionIdleTimeout = int.Parse(textBox_sessionIdleTimeOut.Text);
+                Core.ServerConfiguration.MaxiumConnections = maximumConnections;
+                Core.ServerConfiguration.MaxiumBadCommands = maximumBadCommands;
+                Core.ServerConfiguration.CommandIdleTimeout = commandIdleTimeout;
+                Core.ServerConfiguration.SessionIdleTimeout = sessionIdleTimeout;
                 // Raised only after every value has been written.
                 if (ConfChanged != null)
                 {

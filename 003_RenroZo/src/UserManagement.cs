@@ -89,7 +89,8 @@ namespace RenroZo
             }
             catch (Exception)
             {
-                
+                // The grid is emptied rather than left showing users that may be gone.
+                gridControl_users.DataSource = null;
             }
 
             return false;
@@ -133,7 +134,8 @@ namespace RenroZo
             }
             catch (Exception)
             {
-
+                // The grid is emptied rather than left showing another user's root paths.
+                gridControl_userRootPathList.DataSource = null;
             }
 
             return false;
@@ -391,15 +393,21 @@ namespace RenroZo
                     break;
             }
         }
+        /// <summary>
+        /// Like the ID, an empty password is not written; the box starts empty for every user.
+        /// </summary>
         private void simpleButton_updatePW_Click(object sender, EventArgs e)
         {
-            if (dbManager.Users_UpdateUserPW(selectedUserIndex, textEdit_password.Text))
+            if (textEdit_password.Text.Length > 0)
             {
-                MessageBox.Show(Properties.Resources.User_Update_PW_Succeed);
-            }
-            else
-            {
-                MessageBox.Show(Properties.Resources.User_Update_PW_Failed);
+                if (dbManager.Users_UpdateUserPW(selectedUserIndex, textEdit_password.Text))
+                {
+                    MessageBox.Show(Properties.Resources.User_Update_PW_Succeed);
+                }
+                else
+                {
+                    MessageBox.Show(Properties.Resources.User_Update_PW_Failed);
+                }
             }
         }
         /// <summary>

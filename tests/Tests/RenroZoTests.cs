@@ -143,6 +143,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ApplyWithAnEmptyNumber_NothingStored()
+        {
+            bool raised = false;
+            settings.ConfChanged += (s, e) => raised = true;
+            Field<DevExpress.XtraTab.XtraTabControl>(settings, "tabControl").SelectedTabPageIndex = 1;
+            Field<TextBox>(settings, "textBox_port").Text = "2121";
+            Field<TextBox>(settings, "textBox_maximumConnections").Text = "";
+            Control ok = Field<Control>(settings, "radButton_ok");
+            Answering(() => ((Button)ok).PerformClick(), "Yes", "OK");
+            ServerConfiguration.LoadFromDB();
+            Assert.Equal(21, ServerConfiguration.Port);
+            Assert.False(raised);
+        }
+
+        [Fact]
         public void StoredUsers_AreListed()
         {
             Seed();
@@ -205,6 +220,9 @@ namespace Tests
         {
             Seed();
             SelectUser("bob");
+            // The box starts empty: clicking then changes nothing and says nothing.
+            Answering(() => Field<Button>(users, "simpleButton_updatePW").PerformClick());
+            Assert.NotEmpty(db.Users_Autenticate("bob", "pb"));
             Field<TextBox>(users, "textEdit_password").Text = "newpw";
             Answering(() => Field<Button>(users, "simpleButton_updatePW").PerformClick(), "OK");
             Assert.NotEmpty(db.Users_Autenticate("bob", "newpw"));
