@@ -342,8 +342,8 @@ namespace SyvoNo
 					
 					string oldDirPath = VelvaTraHelper.NormalizePath_quick(String.Format("{0}{1}", e.Root, oldPath));
 					string newDirPath = VelvaTraHelper.NormalizePath_quick(String.Format("{0}{1}", e.Root, newPath));
-					string old_file_path = oldDirPath.Substring(0, oldDirPath.Length - 1); // oldDirPath trailing slash가 있을 수 있기 때문에 지운 파일명
-					string new_file_path = newDirPath.Substring(0, newDirPath.Length - 1); // newDirPath trailing slash가 있을 수 있기 때문에 지운 파일명
+					string old_file_path = oldDirPath.TrimEnd('/'); // oldDirPath trailing slash가 있을 수 있기 때문에 지운 파일명
+					string new_file_path = newDirPath.TrimEnd('/'); // newDirPath trailing slash가 있을 수 있기 때문에 지운 파일명
 
 					// All four forms are checked because either the slashed or the trimmed path is
 					// what actually gets moved.

@@ -211,11 +211,15 @@ namespace Tests
                 Assert.StartsWith("200 ", ftp.Send("SITE CHMOD 644 new.txt"));
                 Assert.False(File.GetAttributes(Path.Combine(service.Root, "new.txt")).HasFlag(FileAttributes.ReadOnly));
 
+                // A path handed on without a trailing slash keeps its whole name.
+                Assert.True(service.Server.OnRenameData("alice", service.Root, "/new.txt", "/plain.txt", "127.0.0.1"));
+                Assert.True(File.Exists(Path.Combine(service.Root, "plain.txt")));
+
                 string outside = "../" + Path.GetFileName(service.Outside);
                 Assert.StartsWith("550 ", ftp.Send("MKD " + outside + "/x"));
                 Assert.StartsWith("550 ", ftp.Send("DELE " + outside));
-                Assert.StartsWith("350 ", ftp.Send("RNFR new.txt"));
-                Assert.StartsWith("550 ", ftp.Send("RNTO " + outside + "/new.txt"));
+                Assert.StartsWith("350 ", ftp.Send("RNFR plain.txt"));
+                Assert.StartsWith("550 ", ftp.Send("RNTO " + outside + "/plain.txt"));
             }
             Assert.True(Directory.Exists(service.Outside));
             Assert.Empty(Directory.GetFileSystemEntries(service.Outside));
