@@ -23,15 +23,18 @@ namespace Core
             }
         }
 
-        // Made by the type initializer, so threads that ask for it at once all get this one.
-        private static FenvavelErrorLogger instance = new FenvavelErrorLogger();
+        private static FenvavelErrorLogger instance;
+        private static readonly object instanceLocker = new object();
 
         public static FenvavelErrorLogger Instance
         {
             get
             {
-                if ( instance == null) {
-                    instance = new FenvavelErrorLogger();
+                // Under the lock, so threads that ask for it at once all get the same one.
+                lock (instanceLocker) {
+                    if ( instance == null) {
+                        instance = new FenvavelErrorLogger();
+                    }
                 }
 
                 return instance;
