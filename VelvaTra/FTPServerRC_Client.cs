@@ -438,10 +438,10 @@ namespace VelvaTra
         /// </summary>
         public void Send(FTPServerRC_RequestTypes requestType, String parameters)
         {
-            bool AreItemsSent = false;
+            bool isQueued = false;
             FTPServer_Request request;
 
-            while (!AreItemsSent)
+            while (!isQueued)
             {
                 lock (requestsLocker)
                 {
@@ -452,7 +452,7 @@ namespace VelvaTra
                         requests.Add(request);
                     }
                     
-                    AreItemsSent = true;
+                    isQueued = true;
                 }
 
                 Thread.Sleep(1);

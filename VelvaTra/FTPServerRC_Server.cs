@@ -33,7 +33,7 @@ namespace VelvaTra
     // The sessions of this listener.
     private Hashtable sessions;
 
-    // The VelvaTra server eta.
+    // The VelvaTra server that the requests drive.
     private VelvaTra velvaTra;
 
     // The thread in charge of listening.

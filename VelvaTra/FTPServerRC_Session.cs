@@ -97,7 +97,7 @@ namespace VelvaTra
 
     private void Request_StartServer()
     {
-      string arguments = this.ReadLine();
+      this.ReadLine();
 
       if (this.server != null && this.server.VelvaTra != null)
       {
@@ -123,7 +123,7 @@ namespace VelvaTra
 
     private void Request_StopServer()
     {
-      string arguments = this.ReadLine();
+      this.ReadLine();
       if (this.server != null && this.server.VelvaTra != null)
       {
         this.server.VelvaTra.Enabled = false;
@@ -147,7 +147,7 @@ namespace VelvaTra
 
     private void Request_ToggleServerSwitch()
     {
-      string arguments = this.ReadLine();
+      this.ReadLine();
       if (this.server != null && this.server.VelvaTra != null)
       {
         this.server.VelvaTra.Enabled = !this.server.VelvaTra.Enabled;
@@ -170,7 +170,7 @@ namespace VelvaTra
 
     private void Request_IsRunning()
     {
-      string arguments = this.ReadLine();
+      this.ReadLine();
 
       FTPServerRC_ResponseTypes currentResponse = FTPServerRC_ResponseTypes.None;
       if (this.server.VelvaTra.Enabled)
@@ -190,7 +190,7 @@ namespace VelvaTra
 
     private void Request_GetStatistics()
     {
-      string arguments = this.ReadLine();
+      this.ReadLine();
 
       FTPServerRC_ResponseTypes currentResponse = FTPServerRC_ResponseTypes.Statistics;
       string parameters = string.Format("{0},{1},{2},{3},{4},{5},{6},{7},{8},{9}",
@@ -218,7 +218,7 @@ namespace VelvaTra
 
     private void Request_Log()
     {
-      string arguments = this.ReadLine();
+      this.ReadLine();
     }
     #endregion
 
@@ -314,7 +314,7 @@ namespace VelvaTra
     private string ReadLine()
     {
       int bytesRead = 0;
-      byte firstByte = 0;
+      byte prevBuffer = 0;
       this.bytes[0] = 0;
       this.strBuilder.Clear();
       if (this.tcpClient.Available > 0)
@@ -324,15 +324,15 @@ namespace VelvaTra
           bytesRead = this.tcpClient.Client.Receive(bytes, this.bytes.Length, SocketFlags.None);
           if (bytesRead > 0)
           {
-            if (firstByte == 13 && bytes[0] == 10)
+            if (prevBuffer == returnChar && bytes[0] == newLineChar)
             {
               return this.strBuilder.ToString();
             }
-            else if (bytes[0] != 13 && bytes[0] != 10)
+            else if (bytes[0] != returnChar && bytes[0] != newLineChar)
             {
               this.strBuilder.Append(Encoding.UTF8.GetString(bytes));
             }
-            firstByte = this.bytes[0];
+            prevBuffer = this.bytes[0];
           }
         } while (bytesRead > 0);
       }
@@ -341,7 +341,7 @@ namespace VelvaTra
 
     private byte[] BuildPacket(FTPServerRC_ResponseTypes response, string parameters)
     {
-      return System.Text.Encoding.UTF8.GetBytes(string.Format("{0}\r\n{1}\r\n", response.ToString(), parameters));
+      return System.Text.Encoding.UTF8.GetBytes(string.Format("{0}\r\n{1}\r\n", response, parameters));
     }
     #endregion
   }

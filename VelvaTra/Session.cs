@@ -17,18 +17,18 @@ namespace VelvaTra
         private const string doubleBackSlash = "\\\\";
         private const string doubleDots = "..";
 
-        private const string _500_1_error = "500 Invalid command {0}";
-        private const string _500_2_error = "500 Unkown temp error.";
-        private const string _530_1_error = "530 Please authenticate first!";
-        private const string _550_1_error = "550 Access denied or directory does not exist!";
-        private const string _550_2_error = "550 System can't find directory '{0}'.";
-        private const string _550_3_error = "550 Invalid arguments.";
-        private const string _550_4_error = "550 Access denied or file/directory does not exist!";
-        private const string _550_5_error = "550 File or directory does not exist.";
-        private const string _550_6_error = "550 Access denied or file does not exist!";
-        private const string _550_7_error = "550 Directory creation failed.";
-        private const string _550_8_error = "550 Directory deletion failed.";
-        private const string _550_9_error = "550 Error renameing directory or file.";
+        private const string _500_invalidCommand = "500 Invalid command {0}";
+        private const string _500_unknownError = "500 Unkown temp error.";
+        private const string _530_notAuthenticated = "530 Please authenticate first!";
+        private const string _550_directoryAccessDenied = "550 Access denied or directory does not exist!";
+        private const string _550_directoryNotFound = "550 System can't find directory '{0}'.";
+        private const string _550_invalidArguments = "550 Invalid arguments.";
+        private const string _550_accessDenied = "550 Access denied or file/directory does not exist!";
+        private const string _550_notFound = "550 File or directory does not exist.";
+        private const string _550_fileAccessDenied = "550 Access denied or file does not exist!";
+        private const string _550_directoryCreationFailed = "550 Directory creation failed.";
+        private const string _550_directoryDeletionFailed = "550 Directory deletion failed.";
+        private const string _550_renameFailed = "550 Error renameing directory or file.";
 
         private const string dateFormatStr = "dd HH:mm";
 
@@ -151,7 +151,7 @@ namespace VelvaTra
             this.badCommands = 0;
             this.isPassiveMode = this.authenticated = false;
             this.alive = true;
-            this.userID = (string.Empty);
+            this.userID = string.Empty;
             this.strBuilder = new StringBuilder();
         }
 
@@ -239,7 +239,7 @@ namespace VelvaTra
                             if (!this.socket.Connected)
                                 break;
 
-                            SendData(_500_2_error);
+                            SendData(_500_unknownError);
                         }
 
                         // Record the time when we received data so that we can determine
@@ -293,7 +293,7 @@ namespace VelvaTra
             try
             {
                 data = data+VelvaTraCore.NewLine;
-                Byte[] buffer = Encoding.UTF8.GetBytes(data.ToCharArray());
+                Byte[] buffer = Encoding.UTF8.GetBytes(data);
                 socket.Send(buffer, buffer.Length, SocketFlags.None);
             }
             catch (Exception ex)
@@ -407,7 +407,7 @@ namespace VelvaTra
                     break;
                 default:
                     // Respond with bad command message.
-                    SendData(string.Format(_500_1_error, cmdReceived));
+                    SendData(string.Format(_500_invalidCommand, cmdReceived));
 
                     // Raise bad commands counter & check if it has reached the max amount.
                     // If the amount of bad commands has reached the maximum, then break
@@ -692,11 +692,11 @@ namespace VelvaTra
 		{
             try
             {
-                bool authenticateSuccess = false;
+                bool validAccess = false;
                 if (this.authenticated)
                 {
-                    string path = NormalizePath(argsText, out authenticateSuccess);
-                    if ( authenticateSuccess )
+                    string path = NormalizePath(argsText, out validAccess);
+                    if ( validAccess )
                     {
                         if (server.OnDirectoryExists(this.roots[0].path, path, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString()))
                         {
@@ -705,17 +705,17 @@ namespace VelvaTra
                         }
                         else
                         {
-                            SendData(string.Format(_550_2_error, path));
+                            SendData(string.Format(_550_directoryNotFound, path));
                         }
                     }
                     else
                     {
-                        SendData(_550_1_error);
+                        SendData(_550_directoryAccessDenied);
                     }
                 }
                 else
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                 }
             }
             catch (Exception ex)
@@ -755,7 +755,7 @@ namespace VelvaTra
                 }
                 else
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                 }
             }
             catch (Exception ex)
@@ -809,7 +809,7 @@ namespace VelvaTra
             {
                 if (!this.authenticated)
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                     return;
                 }
 
@@ -819,7 +819,7 @@ namespace VelvaTra
                 // Check number of passed arguments.
                 if (int.Parse(global::VelvaTra.Properties.Resources.PORT_ArgumentLength) != data.Length)
                 {
-                    SendData(_550_3_error);
+                    SendData(_550_invalidArguments);
                     return;
                 }
 
@@ -858,7 +858,7 @@ namespace VelvaTra
 				// Make sure connection has been authenticated first.
 				if (!this.authenticated)
 				{
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
 					return;
 				}
 
@@ -933,7 +933,7 @@ namespace VelvaTra
 			{
                 if (!this.authenticated)
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                     return;
                 }
 
@@ -972,34 +972,34 @@ namespace VelvaTra
             {
                 if (!this.authenticated)
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                     return;
                 }
 
                 // Try to open the file.
                 Stream fileStream = null;
-                bool authenticateSuccess = false;
+                bool validAccess = false;
                 try
                 {
-                    string path = NormalizePath(argsText, out authenticateSuccess);
+                    string path = NormalizePath(argsText, out validAccess);
                     path = path.Substring(0, path.Length - 1);
-                    if (authenticateSuccess)
+                    if (validAccess)
                     {
                         fileStream = server.OnGetFile(this.userID, this.roots[0].path, path, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString());
                     }
                     else
                     {
-                        SendData(_550_6_error);
+                        SendData(_550_fileAccessDenied);
                     }
                 }
                 catch (Exception ex)
                 {
                     FenvavelErrorLogger.Instance.LogError(string.Format("RETR()\r\n{0}", ex.Message));
 
-                    SendData(_550_6_error);
+                    SendData(_550_fileAccessDenied);
                     return;
                 }
-                if (authenticateSuccess)
+                if (validAccess)
                 {
                     Socket dataSocket = GetDataConnection();
                     if (dataSocket != null)
@@ -1043,7 +1043,7 @@ namespace VelvaTra
                 }
                 else
                 {
-                    SendData(_550_6_error);
+                    SendData(_550_fileAccessDenied);
                 }
             }
             catch (Exception ex)
@@ -1060,17 +1060,17 @@ namespace VelvaTra
             {
                 if (!this.authenticated)
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                     return;
                 }
 
-                bool authenticateSuccess = false;
+                bool validAccess = false;
                 Stream fileStream = null;
                 try
                 {
-                    string path = NormalizePath(argsText, out authenticateSuccess);
+                    string path = NormalizePath(argsText, out validAccess);
                     path = path.Substring(0, path.Length - 1);
-                    if ( authenticateSuccess )
+                    if ( validAccess )
                     {
                         fileStream = server.OnStoreFile(this.userID, this.roots[0].path, path, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString());
                     }
@@ -1079,10 +1079,10 @@ namespace VelvaTra
                 {
                     FenvavelErrorLogger.Instance.LogError(string.Format("STOR()\r\n{0}", ex.Message));
 
-                    SendData(_550_6_error);
+                    SendData(_550_fileAccessDenied);
                     return;
                 }
-                if (authenticateSuccess)
+                if (validAccess)
                 {
                     Socket dataSocket = GetDataConnection();
                     if (dataSocket == null)
@@ -1128,7 +1128,7 @@ namespace VelvaTra
                 }
                 else
                 {
-                    SendData(_550_6_error);
+                    SendData(_550_fileAccessDenied);
                 }
             }
             catch (Exception ex)
@@ -1149,37 +1149,37 @@ namespace VelvaTra
         {
             try
             {
-                bool authenticateSuccess = false;
+                bool validAccess = false;
                 if (this.authenticated)
                 {
-                    string path1 = NormalizePath(argsText, out authenticateSuccess);
+                    string path = NormalizePath(argsText, out validAccess);
 
                     // Remove trailing '/'.
-                    string trimmedPath1 =
-                        path1.Substring(0, path1.Length - 1);
+                    string trimmedPath =
+                        path.Substring(0, path.Length - 1);
 
                     // If directory or file exists...
-                    if (authenticateSuccess)
+                    if (validAccess)
                     {
-                        if (this.server.OnDirectoryExists(this.roots[0].path, path1, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString()) == true ||
-                            this.server.OnFileExists(this.roots[0].path, trimmedPath1, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString()) == true)
+                        if (this.server.OnDirectoryExists(this.roots[0].path, path, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString()) == true ||
+                            this.server.OnFileExists(this.roots[0].path, trimmedPath, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString()) == true)
                         {
                             SendData("350 Please specify destination name.");
-                            this.renameFrom = path1;
+                            this.renameFrom = path;
                         }
                         else
                         {
-                            SendData(_550_5_error);
+                            SendData(_550_notFound);
                         }
                     }
                     else
                     {
-                        SendData(_550_4_error);
+                        SendData(_550_accessDenied);
                     }
                 }
                 else
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                 }
             }
             catch (Exception ex)
@@ -1202,7 +1202,7 @@ namespace VelvaTra
             {
                 if (!this.authenticated)
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                     return;
                 }
                 if (string.IsNullOrEmpty(renameFrom))
@@ -1211,10 +1211,10 @@ namespace VelvaTra
                     return;
                 }
 
-                bool authenticateSuccess = false;
-                string renameTo = NormalizePath(argsText, out authenticateSuccess);
+                bool validAccess = false;
+                string renameTo = NormalizePath(argsText, out validAccess);
 
-                if (authenticateSuccess)
+                if (validAccess)
                 {
                     if (this.server.OnRenameData(this.userID, this.roots[0].path, this.renameFrom, renameTo, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString()) == true)
                     {
@@ -1223,12 +1223,12 @@ namespace VelvaTra
                     }
                     else
                     {
-                        SendData(_550_9_error);
+                        SendData(_550_renameFailed);
                     }
                 }
                 else
                 {
-                    SendData(_550_4_error);
+                    SendData(_550_accessDenied);
                 }
             }
             catch (Exception ex)
@@ -1252,15 +1252,15 @@ namespace VelvaTra
             {
                 if (!this.authenticated)
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                     return;
                 }
 
-                bool authenticateSuccess = false;
-                string path = NormalizePath(argsText, out authenticateSuccess);
+                bool validAccess = false;
+                string path = NormalizePath(argsText, out validAccess);
 
                 // Return a result of deletion (file or directory).
-                if (authenticateSuccess)
+                if (validAccess)
                 {
                     // Is argument a directory or file?
                     if (this.server.OnDirectoryExists(this.roots[0].path, path, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString()) == true)
@@ -1271,7 +1271,7 @@ namespace VelvaTra
                         }
                         else
                         {
-                            SendData(_550_4_error);
+                            SendData(_550_accessDenied);
                         }
                     }
                     else if (this.server.OnFileExists(this.roots[0].path, path.Substring(0, path.Length - 1), (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString()) == true)
@@ -1282,17 +1282,17 @@ namespace VelvaTra
                         }
                         else
                         {
-                            SendData(_550_4_error);
+                            SendData(_550_accessDenied);
                         }
                     }
                     else
                     {
-                        SendData(_550_4_error);
+                        SendData(_550_accessDenied);
                     }
                 }
                 else
                 {
-                    SendData(_550_4_error);
+                    SendData(_550_accessDenied);
                 }
             }
             catch (Exception ex)
@@ -1316,14 +1316,14 @@ namespace VelvaTra
             {
                 if (!this.authenticated)
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                     return;
                 }
 
-                bool authenticateSuccess = false;
-                string path = NormalizePath(argsText, out authenticateSuccess);
+                bool validAccess = false;
+                string path = NormalizePath(argsText, out validAccess);
 
-                if (authenticateSuccess)
+                if (validAccess)
                 {
                     if (this.server.OnDeleteDirectory(this.userID, this.roots[0].path, path, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString()) == true)
                     {
@@ -1331,12 +1331,12 @@ namespace VelvaTra
                     }
                     else
                     {
-                        SendData(_550_8_error);
+                        SendData(_550_directoryDeletionFailed);
                     }
                 }
                 else
                 {
-                    SendData(_550_4_error);
+                    SendData(_550_accessDenied);
                 }
             }
             catch (Exception ex)
@@ -1360,13 +1360,13 @@ namespace VelvaTra
             {
                 if (!this.authenticated)
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                     return;
                 }
 
-                bool authenticateSuccess = false;
-                string path = NormalizePath(argsText, out authenticateSuccess);
-                if (authenticateSuccess)
+                bool validAccess = false;
+                string path = NormalizePath(argsText, out validAccess);
+                if (validAccess)
                 {
                     if (this.server.OnCreateDirectory(this.userID, this.roots[0].path, path, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString()) == true)
                     {
@@ -1374,12 +1374,12 @@ namespace VelvaTra
                     }
                     else
                     {
-                        SendData(_550_7_error);
+                        SendData(_550_directoryCreationFailed);
                     }
                 }
                 else
                 {
-                    SendData(_550_4_error);
+                    SendData(_550_accessDenied);
                 }
             }
             catch (Exception ex)
@@ -1399,7 +1399,7 @@ namespace VelvaTra
 		{
             if (!this.authenticated)
             {
-                SendData(_530_1_error);
+                SendData(_530_notAuthenticated);
                 return;
             }
 
@@ -1425,23 +1425,23 @@ namespace VelvaTra
                 // Not authenticated.
                 if (!this.authenticated)
                 {
-                    SendData("530 Please authenticate first!");
+                    SendData(_530_notAuthenticated);
                     return;
                 }
 
                 // Return directories and files.
-                bool authenticateSuccess = false;
+                bool validAccess = false;
 
-                string pathName = NormalizePath(argsText, out authenticateSuccess);
+                string pathName = NormalizePath(argsText, out validAccess);
 
 
                 // Get listing from data source.
                 DataAccessEventArg dataInfo = server.OnGetDataInformation(this.userID, this.roots[0].path, pathName, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString());
-                if (authenticateSuccess)
+                if (validAccess)
                 {
                     if (!dataInfo.Validated)
                     {
-                        SendData(_550_1_error);
+                        SendData(_550_directoryAccessDenied);
                         return;
                     }
 
@@ -1527,7 +1527,7 @@ namespace VelvaTra
                 }
                 else
                 {
-                    SendData(_550_1_error);
+                    SendData(_550_directoryAccessDenied);
                 }
             }
             catch (Exception ex)
@@ -1572,13 +1572,13 @@ namespace VelvaTra
                     return;
                 }
 
-                bool authenticateSuccess = false;
-                DataAccessEventArg dataInfo = server.OnGetDataInformation(this.userID, this.roots[0].path, NormalizePath(argsText, out authenticateSuccess), (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString());
-                if (authenticateSuccess)
+                bool validAccess = false;
+                DataAccessEventArg dataInfo = server.OnGetDataInformation(this.userID, this.roots[0].path, NormalizePath(argsText, out validAccess), (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString());
+                if (validAccess)
                 {
                     if (!dataInfo.Validated)
                     {
-                        SendData(_550_1_error);
+                        SendData(_550_directoryAccessDenied);
                         return;
                     }
 
@@ -1612,7 +1612,7 @@ namespace VelvaTra
                 }
                 else
                 {
-                    SendData(_550_1_error);
+                    SendData(_550_directoryAccessDenied);
                 }
             }
             catch (Exception ex)
@@ -1636,7 +1636,7 @@ namespace VelvaTra
 			if (this.authenticated)
 				SendData("215 UNIX Type: L8");
 			else
-				SendData(_530_1_error);
+				SendData(_530_notAuthenticated);
 		}
 
 
@@ -1659,7 +1659,7 @@ namespace VelvaTra
 			{
                 if (!this.authenticated)
                 {
-                    SendData(_530_1_error);
+                    SendData(_530_notAuthenticated);
                     return;
                 }
 
@@ -1672,7 +1672,7 @@ namespace VelvaTra
                     NormalizePath(path, out validAccess);
                     if (!validAccess)
                     {
-                        SendData(_550_4_error);
+                        SendData(_550_accessDenied);
                         return;
                     }
 
@@ -1697,13 +1697,13 @@ namespace VelvaTra
                 }
                 else
                 {
-                    SendData(_550_3_error);
+                    SendData(_550_invalidArguments);
                 }
 			}
 			catch (Exception ex)
 			{
 				FenvavelErrorLogger.Instance.LogError(string.Format("SITE()\r\n{0}", ex.Message));
-				SendData(_500_2_error);
+				SendData(_500_unknownError);
 			}
             
         }

@@ -166,48 +166,48 @@ namespace VelvaTra
         {
             try
             {
-                DateTime IdleStart = DateTime.Now;
-                System.Collections.ArrayList arr = new System.Collections.ArrayList();
-                byte[] bBuffer = new byte[ 1 ];
-                byte vPrevBuffer = 0;
+                DateTime idleStart = DateTime.Now;
+                System.Collections.ArrayList lineBytes = new System.Collections.ArrayList();
+                byte[] buffer = new byte[ 1 ];
+                byte prevBuffer = 0;
                 int bytesRead = 0;
             
                 while (true)
                 {
                     if (socket.Available > 0)
                     {
-                        bytesRead = socket.Receive(bBuffer, bBuffer.Length, SocketFlags.None);
+                        bytesRead = socket.Receive(buffer, buffer.Length, SocketFlags.None);
                 
-                        if (bytesRead == bBuffer.Length)
+                        if (bytesRead == buffer.Length)
                         {
-                            arr.Add(bBuffer[ 0 ]);
+                            lineBytes.Add(buffer[ 0 ]);
 
-                            if (vPrevBuffer == 13 && bBuffer[ 0 ] == 10)
+                            if (prevBuffer == 13 && buffer[ 0 ] == 10)
                             {
                                 // The copy leaves out the final CR and LF.
-                                byte[] result = new byte[ arr.Count - 2 ];
-                                arr.CopyTo(0, result, 0, arr.Count - 2);
+                                byte[] result = new byte[ lineBytes.Count - 2 ];
+                                lineBytes.CopyTo(0, result, 0, lineBytes.Count - 2);
 
                                 return System.Text.Encoding.Default.GetString(result).Trim();
                             }
                             else
                             {
-                                vPrevBuffer = bBuffer[ 0 ];
+                                prevBuffer = buffer[ 0 ];
                             }
 
                             // Checked after the CRLF test, so the LF that completes a line is
                             // never rejected.
-                            if (arr.Count > maximumLength)
+                            if (lineBytes.Count > maximumLength)
                             {
                                 throw new Exception("Maximum line length exceeded.");
                             }
 
-                            IdleStart = DateTime.Now;
+                            idleStart = DateTime.Now;
                         }
                     }
                     else
                     {
-                        if (DateTime.Now > IdleStart.AddMilliseconds(idleTimeOut * 1000))
+                        if (DateTime.Now > idleStart.AddMilliseconds(idleTimeOut * 1000))
                         {
                             throw new Exception("Time out!");
                         }

@@ -2,7 +2,7 @@ using System;
 
 namespace VelvaTra
 {
-    #region RenroZo events
+    #region Server events
     public delegate void SocketExceptionCaught (object sender);
     public delegate void ValidateIpAddress     (object sender, ValidateIpAddressEventArg e);
     public delegate void AllowLoginPropertyChanged(object sender, bool allowLogins);

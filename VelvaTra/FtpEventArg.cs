@@ -19,7 +19,6 @@ namespace VelvaTra
         private string ipAddress;
         private string userID;
 
-        //Proper Property
         public Boolean Validated { get { return this.validated; } set { this.validated = value; } }
         public string IpAddress { get { return this.ipAddress; } set { this.ipAddress = value; } }
         public string UserID { get { return this.userID; } set { this.userID = value; } }
@@ -41,7 +40,6 @@ namespace VelvaTra
         private Stream stream;
         private List<Data> data;
 
-        //Proper Property
         public string Path
         {
             get { return this.path; }
@@ -76,7 +74,6 @@ namespace VelvaTra
         /// </summary>
         private string ipAddress;
 
-        //Proper Property
         public string IpAddressStr { get { return this.ipAddress; } }
 
         public ValidateIpAddressEventArg(string userID, EndPoint endPoint)
@@ -93,7 +90,6 @@ namespace VelvaTra
         private Session session;
         private AuthenticationType authenticationType;
 
-        //Proper Property
         public string UserPW { get { return this.userPW; } }
         public Session Session { get { return this.session; } }
         public AuthenticationType AuthenticationType { get { return this.authenticationType; } }
