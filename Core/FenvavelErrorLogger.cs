@@ -16,10 +16,10 @@ namespace Core
         private string logFilePath = string.Empty;
         public string LogFilePath {
             get {
-                string result = null; lock (logStackLocker) { result = logFilePath.Clone().ToString(); } return result;
+                lock (logStackLocker) { return logFilePath; }
             }
             set {
-                lock (logStackLocker) { logFilePath = value; logFilePath.Clone().ToString(); }
+                lock (logStackLocker) { logFilePath = value; }
             }
         }
 
