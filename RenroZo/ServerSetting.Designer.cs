@@ -32,7 +32,7 @@ namespace RenroZo
             this.tabPage_users = new DevExpress.XtraTab.XtraTabPage();
             this.userManagement1 = new RenroZo.UserManagement();
             this.tabPage_connections = new DevExpress.XtraTab.XtraTabPage();
-            this.radButton_ok = new DevExpress.XtraEditors.SimpleButton();
+            this.simpleButton_ok = new DevExpress.XtraEditors.SimpleButton();
             this.textBox_welcomeMessage = new System.Windows.Forms.TextBox();
             this.comboBox_ip = new System.Windows.Forms.ComboBox();
             this.label_welcomeMessage = new System.Windows.Forms.Label();
@@ -86,7 +86,7 @@ namespace RenroZo
             // 
             // tabPage_connections
             // 
-            this.tabPage_connections.Controls.Add(this.radButton_ok);
+            this.tabPage_connections.Controls.Add(this.simpleButton_ok);
             this.tabPage_connections.Controls.Add(this.textBox_welcomeMessage);
             this.tabPage_connections.Controls.Add(this.comboBox_ip);
             this.tabPage_connections.Controls.Add(this.label_welcomeMessage);
@@ -105,16 +105,16 @@ namespace RenroZo
             this.tabPage_connections.Size = new System.Drawing.Size(555, 449);
             this.tabPage_connections.Text = "Connection Settings";
             // 
-            // radButton_ok
+            // simpleButton_ok
             // 
-            this.radButton_ok.Location = new System.Drawing.Point(80, 252);
-            this.radButton_ok.LookAndFeel.SkinName = "Office 2007 Blue";
-            this.radButton_ok.LookAndFeel.UseDefaultLookAndFeel = false;
-            this.radButton_ok.Name = "radButton_ok";
-            this.radButton_ok.Size = new System.Drawing.Size(188, 24);
-            this.radButton_ok.TabIndex = 4;
-            this.radButton_ok.Text = "&Apply changes and restart server";
-            this.radButton_ok.Click += new System.EventHandler(this.button_ok_Click);
+            this.simpleButton_ok.Location = new System.Drawing.Point(80, 252);
+            this.simpleButton_ok.LookAndFeel.SkinName = "Office 2007 Blue";
+            this.simpleButton_ok.LookAndFeel.UseDefaultLookAndFeel = false;
+            this.simpleButton_ok.Name = "simpleButton_ok";
+            this.simpleButton_ok.Size = new System.Drawing.Size(188, 24);
+            this.simpleButton_ok.TabIndex = 4;
+            this.simpleButton_ok.Text = "&Apply changes and restart server";
+            this.simpleButton_ok.Click += new System.EventHandler(this.button_ok_Click);
             // 
             // textBox_welcomeMessage
             // 
@@ -270,7 +270,7 @@ namespace RenroZo
         private System.Windows.Forms.Label label_port;
         private System.Windows.Forms.ComboBox comboBox_ip;
         private System.Windows.Forms.Label label_ip;
-        private DevExpress.XtraEditors.SimpleButton radButton_ok;
+        private DevExpress.XtraEditors.SimpleButton simpleButton_ok;
         private DevExpress.XtraTab.XtraTabPage tabPage_users;
         private UserManagement userManagement1;
     }

@@ -72,7 +72,7 @@ namespace RenroZo
 
                 Core.ServerConfiguration.WelcomeMessage = textBox_welcomeMessage.Text;
                 Core.ServerConfiguration.Port = port;
-                Core.ServerConfiguration.IPAddress = comboBox_ip.Text.ToString();
+                Core.ServerConfiguration.IPAddress = comboBox_ip.Text;
                 Core.ServerConfiguration.MaxiumConnections = maximumConnections;
                 Core.ServerConfiguration.MaxiumBadCommands = maximumBadCommands;
                 Core.ServerConfiguration.CommandIdleTimeout = commandIdleTimeout;
@@ -97,7 +97,7 @@ namespace RenroZo
         private void textBox_welcomeMessage_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Enter is swallowed so the multiline box never receives a typed line break.
-            if (e.KeyChar == (char)13)
+            if (e.KeyChar == (char)Keys.Enter)
             {
                 e.Handled = true;
             }

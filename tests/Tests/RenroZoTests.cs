@@ -135,7 +135,7 @@ namespace Tests
             settings.ConfChanged += (s, e) => raised = true;
             Field<DevExpress.XtraTab.XtraTabControl>(settings, "tabControl").SelectedTabPageIndex = 1;
             Field<TextBox>(settings, "textBox_port").Text = "2121";
-            Control ok = Field<Control>(settings, "radButton_ok");
+            Control ok = Field<Control>(settings, "simpleButton_ok");
             Answering(() => ((Button)ok).PerformClick(), yes ? new[] { "Yes" } : new[] { "No", "OK" });
             ServerConfiguration.LoadFromDB();
             Assert.Equal(yes ? 2121 : 21, ServerConfiguration.Port);
@@ -150,7 +150,7 @@ namespace Tests
             Field<DevExpress.XtraTab.XtraTabControl>(settings, "tabControl").SelectedTabPageIndex = 1;
             Field<TextBox>(settings, "textBox_port").Text = "2121";
             Field<TextBox>(settings, "textBox_maximumConnections").Text = "";
-            Control ok = Field<Control>(settings, "radButton_ok");
+            Control ok = Field<Control>(settings, "simpleButton_ok");
             Answering(() => ((Button)ok).PerformClick(), "Yes", "OK");
             ServerConfiguration.LoadFromDB();
             Assert.Equal(21, ServerConfiguration.Port);
