@@ -987,10 +987,6 @@ namespace VelvaTra
                     {
                         fileStream = server.OnGetFile(this.userID, this.roots[0].path, path, (((System.Net.IPEndPoint)socket.RemoteEndPoint).Address).ToString());
                     }
-                    else
-                    {
-                        SendData(_550_fileAccessDenied);
-                    }
                 }
                 catch (Exception ex)
                 {

@@ -218,6 +218,8 @@ namespace Tests
                 string outside = "../" + Path.GetFileName(service.Outside);
                 Assert.StartsWith("550 ", ftp.Send("MKD " + outside + "/x"));
                 Assert.StartsWith("550 ", ftp.Send("DELE " + outside));
+                Assert.StartsWith("550 ", ftp.Send("RETR " + outside + "/x.txt"));
+                Assert.StartsWith("200 ", ftp.Send("NOOP"));
                 Assert.StartsWith("350 ", ftp.Send("RNFR plain.txt"));
                 Assert.StartsWith("550 ", ftp.Send("RNTO " + outside + "/plain.txt"));
             }
